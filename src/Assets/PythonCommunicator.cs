@@ -3,7 +3,6 @@ using AsyncIO;
 using NetMQ;
 using NetMQ.Sockets;
 using UnityEngine;
-using UnityEngine.Experimental.GlobalIllumination;
 
 public class PythonCommunicator : RunAbleThread
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Experimental.XR;
 
 public class BoardController : MonoBehaviour
 {
