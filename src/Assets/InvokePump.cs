@@ -25,4 +25,16 @@ public class InvokePump : MonoBehaviour
             _callbacks += callback;
         }
     }
+
+    private void Update()
+    {
+        Action callbacks;
+        lock (_lock)
+        {
+            callbacks = _callbacks;
+            _callbacks = null;
+        }
+        if (callbacks != null)
+            callbacks();
+    }
 }

@@ -9,6 +9,7 @@ public class Ballance : MonoBehaviour
     public ServoControllerModule servoController;
     public PIDControllerModule pidController;
     public PIDOptimizer pidOptimizer;
+    public bool optimizePID;
     public Vector2 targetPos;
     public Vector3 pid;
 
@@ -30,6 +31,8 @@ public class Ballance : MonoBehaviour
     {
         servoController = new ServoControllerModule();
         pidController = new PIDControllerModule();
+        if (optimizePID)
+            pidOptimizer = new PIDOptimizer(this);
     }
 
     void FixedUpdate()
@@ -60,6 +63,8 @@ public class Ballance : MonoBehaviour
 
         pidController.setActualValue(ballPosition);        
         pidController.doupdate(dt);
+        if (pidOptimizer != null)
+            pidOptimizer.doupdate(dt);
 
         ballPosition_previous = ballPosition;
 
