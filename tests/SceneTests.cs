@@ -38,6 +38,11 @@ public class SceneTests
         Vector2[] corners = boardController.GetCornersPositions();
         AssertNear(new Vector2(corner, corner), corners[0], 0.0021f);
         AssertNear(new Vector2(1 - corner, 1 - corner), corners[2], 0.0021f);
+
+        boardController.RespawnBall(new Vector2(0.04f, -0.02f));
+        Vector3 respawned = boardController.ball.transform.position;
+        AssertNear(new Vector2(0.038f, -0.019f), new Vector2(respawned.x, respawned.z), 0.00001f);
+        Assert.Equal(0.15f, respawned.y);
     }
 
     static void MouseFrame(GameObject camera, float x, int buttonDown, int buttonUp)

@@ -86,8 +86,7 @@ public class BoardController : MonoBehaviour
     {
         MoveServos(0, 0);
         pos *= 0.95f;
-        pos.y = 0.15f;
-        ball.transform.position = pos;
+        ball.transform.position = new Vector3(pos.x, 0.15f, pos.y);
     }
 
     bool even = false;
