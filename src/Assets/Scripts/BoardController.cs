@@ -24,8 +24,8 @@ public class BoardController : MonoBehaviour
 
     public void MoveServos(int x, int y)
     {
-        x = Mathf.Clamp(x, (int)-1000, (int)1000);
-        y = Mathf.Clamp(y, (int)-1000, (int)1000);
+        x = Mathf.Clamp(x, -1000, 1000);
+        y = Mathf.Clamp(y, -1000, 1000);
 
         Vector3 targetAngle = boardTargetAngle;
         targetAngle.x = -0.001f * x * anglePerPWM;
@@ -74,7 +74,7 @@ public class BoardController : MonoBehaviour
     {
         Vector2[] cornPos = new Vector2[4];
         for (int i=0; i<4; i++) {
-            Vector2 posInImage = (Vector2)sourceCamera.WorldToViewportPoint(corners[i].transform.position);
+            Vector2 posInImage = sourceCamera.WorldToViewportPoint(corners[i].transform.position);
             posInImage.y = 1 - posInImage.y;
             posInImage += Random.insideUnitCircle * 0.002f;
             cornPos[i] = posInImage; 
