@@ -67,9 +67,8 @@ public class InteractiveObstaclesManager : MonoBehaviour
     private void UpdateObstaclePlacement (Vector3 pos)
     {
         obstaclePlacementEnd = pos;
-        Vector3 pos_z = (obstaclePlacementOrigin + obstaclePlacementEnd)*0.5f;
 
-        obstaclePlacementObject.transform.position = pos_z;
+        obstaclePlacementObject.transform.position = (obstaclePlacementOrigin + obstaclePlacementEnd)*0.5f;
         obstaclePlacementObject.transform.LookAt(obstaclePlacementEnd);
 
         Vector3 scale = obstaclePlacementObject.transform.localScale;
