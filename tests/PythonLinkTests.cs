@@ -5,7 +5,7 @@ using NetMQ.Sockets;
 using UnityEngine;
 using Xunit;
 
-// the stand-in's scene is static and two jobs use port 5555
+// the stand-in's scene is static and two scenes use port 5555
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test plays the Python side; its socket is disposed before the scripts' OnDestroy,
